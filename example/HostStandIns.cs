@@ -131,11 +131,11 @@ internal sealed class PrintingBus(IMessageBus bus) : IMessageBus
 /// <summary>
 /// Stands in for the host's error handler and logger: prints what it gets.
 /// </summary>
-internal sealed class PrintingAgent<T>(string who) : IAgent<T> where T : notnull
+internal sealed class PrintingAgent<T>(string who, Func<T, string> text) : IAgent<T>
 {
     public Task Send(T message)
     {
-        Console.WriteLine($"{who}: {message}");
+        Console.WriteLine($"{who}: {text(message)}");
         return Task.CompletedTask;
     }
 }

@@ -40,8 +40,8 @@ bus.Subscribe<SaveProjectCommand>(modules);
 bus.Subscribe<ResetPluginsCommand>(modules);
 kernel.Bind<IMessageBus>().ToConstant(new PrintingBus(bus));
 kernel.Bind<IReturnAddress>().ToConstant(new ReturnAddress());
-kernel.Bind<IAgent<Exception>>().ToConstant(new PrintingAgent<Exception>("error"));
-kernel.Bind<IAgent<LogMessage>>().ToConstant(new PrintingAgent<LogMessage>("log"));
+kernel.Bind<IAgent<Exception>>().ToConstant(new PrintingAgent<Exception>("error", error => $"{error.GetType().Name}: {error.Message}"));
+kernel.Bind<IAgent<LogMessage>>().ToConstant(new PrintingAgent<LogMessage>("log", log => log.Text));
 kernel.Bind<IReplyAgent>().ToConstant(new DockStandIn(FList.Of(tabs.ToArray())))
     .WithMetadata(roleKey, InjectingAgentType.CustomDocumentDock);
 kernel.Bind<IAgent>().ToConstant(new ProjectTreeStandIn(isModified))
