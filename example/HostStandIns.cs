@@ -86,19 +86,16 @@ internal sealed class MainPresenterStandIn(bool? answer) : IAgent
 {
     public Task Send(object message)
     {
-        switch (message)
+        Host.Print("main presenter", message, message is ShowMessageView<ProjectPreviousSavingHeader>
+            ? answer switch { true => "yes", false => "no", null => "cancel" }
+            : null);
+        return message switch
         {
-            case ResetProject reset:
-                Host.Print("main presenter", message);
-                return reset.OnReset();
-            case ShowMessageView<ProjectPreviousSavingHeader> question:
-                Host.Print("main presenter", message, answer switch { true => "yes", false => "no", null => "cancel" });
-                return question.Sender.Send(
-                    new ShowMessageViewResult<ProjectPreviousSavingHeader>(question.Header, answer, this));
-            default:
-                Host.Print("main presenter", message);
-                return Task.CompletedTask;
-        }
+            ResetProject reset => reset.OnReset(),
+            ShowMessageView<ProjectPreviousSavingHeader> question => question.Sender.Send(
+                new ShowMessageViewResult<ProjectPreviousSavingHeader>(question.Header, answer, this)),
+            _ => Task.CompletedTask
+        };
     }
 }
 
