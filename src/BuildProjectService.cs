@@ -51,7 +51,7 @@ public class BuildProjectService : BaseAgent<BuildProject>
       .AsOption()
       .OrElse(() => throw new InvalidOperationException())
       .Where(unsavedTabs => !unsavedTabs.IsEmpty)
-      .Map(unsavedTabs => (Task)_unsavedTabsManager
+      .Map(unsavedTabs => _unsavedTabsManager
         .Send(new SaveUnsavedTabs(
           unsavedTabs,
           SaveProjectIfModified)))

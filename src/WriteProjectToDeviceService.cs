@@ -50,7 +50,7 @@ public class WriteProjectToDeviceService : BaseAgent<WriteProjectToDevice>
       .AsOption()
       .OrElse(() => throw new InvalidOperationException())
       .Where(unsavedTabs => !unsavedTabs.IsEmpty)
-      .Map(unsavedTabs => (Task)_unsavedTabsManager
+      .Map(unsavedTabs => _unsavedTabsManager
         .Send(new SaveUnsavedTabs(
           unsavedTabs,
           SaveProjectIfModified)))
