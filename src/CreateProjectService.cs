@@ -107,13 +107,11 @@ internal class CreateProjectService : BaseAgent
             {
                 // The count of 2 matches the two signals below (main presenter and tree). Plugins
                 // reset only after both have finished their own reset.
-                var trigger =
-                    Some(
+                return Some(
                         Trigger.CreateByCount(
                             2,
-                            ResetPlugins(deviceTargetUniqueId, targetFileName, projectFileName, modificationName)));
-
-                return trigger.Tap(trigger => mainPresenter.Send(new ResetProject(trigger.Signal)))
+                            ResetPlugins(deviceTargetUniqueId, targetFileName, projectFileName, modificationName)))
+                    .Tap(trigger => mainPresenter.Send(new ResetProject(trigger.Signal)))
                     .Tap(trigger => projectTreePresenter.Send(new ResetTree(trigger.Signal)));
             });
 
