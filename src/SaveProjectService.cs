@@ -22,8 +22,8 @@ public sealed class SaveProject
 }
 
 /// <summary>
-/// Handles SaveProject by saving plugin tabs and the project file at the same time; unlike the
-/// other services, it does not wait for tabs before saving the project.
+/// Handles SaveProject by saving plugin tabs and then the project file; like the other services,
+/// it waits for the tabs before saving the project.
 /// </summary>
 internal class SaveProjectService : BaseAgent<SaveProject>
 {
@@ -46,10 +46,11 @@ internal class SaveProjectService : BaseAgent<SaveProject>
     RegisterHandler<SaveProject>(Handle);
   }
 
-  private Task Handle(SaveProject command)
+  private async Task Handle(SaveProject command)
   {
-    // Both steps start at once; the returned task completes when both have finished.
-    return Task.WhenAll(SavePluginTabs(), SaveProjectFile());
+    // The project is saved only once every tab has been saved, so that it holds their changes.
+    await SavePluginTabs();
+    await SaveProjectFile();
   }
 
   private Task SavePluginTabs()

@@ -19,8 +19,8 @@ namespace Application.Tests;
 /// <summary>
 /// A kernel with ApplicationModule and recording stand-ins for the host's part: the document dock,
 /// the project tree presenter, the main presenter, and the modules behind the stubs' bus that answer
-/// SaveProjectCommand and ResetPluginsCommand. Every message that reaches them, every answer they
-/// send back and every error is recorded in order.
+/// SaveProjectCommand and ResetPluginsCommand and take a moment to save a tab. Every message that
+/// reaches them, every answer they send back and every error is recorded in order.
 /// </summary>
 internal sealed class Host
 {
@@ -34,9 +34,11 @@ internal sealed class Host
         {
             SaveProjectCommand save => Reply(save.Header, new SaveProjectResult()),
             ResetPluginsCommand reset => Reply(reset.Header, new ResetPluginResult(PluginsFail)),
+            SaveComponentCommand => Task.Delay(10),
             _ => Task.CompletedTask
         });
         bus.Subscribe<SaveProjectCommand>(modules);
+        bus.Subscribe<SaveComponentCommand>(modules);
         bus.Subscribe<ResetPluginsCommand>(modules);
 
         MainPresenter = new StandIn(message => Record(message) switch

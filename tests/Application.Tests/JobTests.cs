@@ -57,7 +57,7 @@ public class JobTests
     }
 
     [Fact]
-    public async Task Save_SavesEveryTabAndMarksTheModifiedProjectAfterTheResult()
+    public async Task Save_SavesEveryTabThenTheModifiedProjectAndMarksItAfterTheResult()
     {
         var host = new Host { UnsavedTabs = FList.Of(TabA, TabB), IsModified = true };
 
@@ -65,8 +65,8 @@ public class JobTests
 
         Assert.Equal([(TabA.UniqueId, TabA.PluginUrn), (TabB.UniqueId, TabB.PluginUrn)],
             host.Received.OfType<SaveComponentCommand>().Select(save => (save.UniqueId, save.PluginUrn)));
-        var names = host.Names.Where(name => name != "SaveComponentCommand" && name != "GetAllUnsavedTabs");
-        Assert.Equal(["SaveProjectIfModified", "SaveProjectCommand", "SaveProjectResult", "MarkAsSaved"], names);
+        Assert.Equal(["GetAllUnsavedTabs", "SaveComponentCommand", "SaveComponentCommand", "SaveProjectIfModified",
+            "SaveProjectCommand", "SaveProjectResult", "MarkAsSaved"], host.Names);
     }
 
     [Fact]
